@@ -23,13 +23,11 @@ namespace BatflyStorage
         private static void Init(On.RainWorld.orig_OnModsInit orig, RainWorld self)
         {
             orig(self);
-            // Hooks are added on every call, outside the initiated guard, so a repeated OnModsInit
-            // registers each hook again.
-            OnEnable();
 
             if (!initiated)
             {
                 initiated = true;
+                OnEnable();
             }
 
 
